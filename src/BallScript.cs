@@ -39,6 +39,7 @@ public partial class BallScript : MonoBehaviour {
 	void Start () 
 	{
 		soundManager = GameObject.Find("SoundManager").GetComponent<SoundManager>();
+		currentBall = Setting.currentBall;
 		
 		if(Setting.currentMode == GameModes.Dribbling)
 		{
@@ -48,6 +49,19 @@ public partial class BallScript : MonoBehaviour {
 		{
 			rigidbody.angularDrag = 0.2f;
 		}
+	}
+	
+	/// <summary>
+	/// Puts the ball's store texture on and picks its effect: trail for balls 11-23, fire for 24,
+	/// sparks for 25, stars for 26, none below 11.
+	/// </summary>
+	void SetBall()
+	{
+		renderer.material.SetTexture("_MainTex", Resources.Load(Setting.storeBall[ballNo].texture) as Texture);
+		trailMode = ballNo >= 11 && ballNo <= 23;
+		fireMode = ballNo == 24;
+		sparksMode = ballNo == 25;
+		starsMode = ballNo == 26;
 	}
 	
 	void Special(bool state)

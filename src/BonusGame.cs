@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using ACPluginNamespace;
 
 /// <summary>
 /// Bonus mini-game: one ticket buys a board of twelve tiles, and three hits on the prize colour pay

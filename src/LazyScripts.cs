@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using P31.RestKit;
 using System.Collections.Generic;
 
 

@@ -1294,7 +1294,7 @@ public class MenuScript : MonoBehaviour
         }
         else if (Setting.multiMode)
         {
-            if (multiMenu.currentMenu == MultiPlayerMenu.CurrentMenu.opponent)
+            if (multiMenu.currentMenu == MultiPlayerMenu.CurrentMenu.room)
             {
                 multiMenu.CloseRooms();
                 ChangePage(MenuPages.Store);

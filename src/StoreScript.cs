@@ -426,8 +426,6 @@ public class StoreScript : MonoBehaviour {
         	menuScript.googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory ("Store").SetEventAction ("Jersey").SetEventLabel ("Try" + Setting.currentJersey));
             purchaseScript.BtnJersey(Setting.currentJersey);
         } else if (Setting.lastCoins >= Setting.storeJersey[Setting.currentJersey].price) {
-            // Coins are spent only in memory here; RefreshUserInfo comes after the opened flag so
-            // the display shows the new balance.
             Setting.lastCoins -= Setting.storeJersey[Setting.currentJersey].price;
             UserPrefs.SetInt("Jersey" + Setting.currentJersey + "_Open", 1);
             Setting.storeJersey[Setting.currentJersey].opened = 1;
