@@ -91,6 +91,7 @@ public class MenuScript : MonoBehaviour
 
             FacebookCombo.init();
             PlayGameServices.init("YOUR_GOOGLE_PLAY_CLIENT_ID", true, true, true);
+            GoogleIAB.init("YOUR_GOOGLE_PLAY_PUBLIC_KEY");
 
             if (UserPrefs.GetInt("no_ads", 0) == 0)
                 HeyzapAds.start("YOUR_HEYZAP_PUBLISHER_ID", HeyzapAds.FLAG_NO_OPTIONS);

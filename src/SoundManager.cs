@@ -64,7 +64,7 @@ public class SoundManager : MonoBehaviour {
 			return UserPrefs.GetFloat("soundsVolume", 1.0f);
 		}
 		set {
-			music.volume = value;
+			audio.volume = value;
 			UserPrefs.SetFloat("soundsVolume", value);
 		}
 	}
