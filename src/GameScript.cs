@@ -40,6 +40,12 @@ public class GameScript : MonoBehaviour
 	/// </summary>
 	public void Intro(bool state, bool bonus, bool end)
 	{
+		if(!state)
+		{
+			// Play starts again (a new bonus board or the match): the last game's end no longer holds.
+			Setting.gameEnded = false;
+			Setting.shootEnded = false;
+		}
 		pauseBtn.SetActive(!state);
 		guiBoard.SetActive(!state && !bonus);
 		introMessage.SetActive(state && !end);

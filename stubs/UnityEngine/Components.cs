@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    // Records the clip playing; states have a length of 1 s and do not advance by themselves.
+    // Records the clip playing; a clip given with AddClip moves on each frame and sends its events, other states stand still.
     public sealed class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
@@ -19,12 +19,38 @@ namespace UnityEngine
         public void CrossFade(string animation, float fadeLength) { Play(animation); }
         public AnimationState CrossFadeQueued(string animation, float fadeLength) { if (playing == null) Play(animation); return this[animation]; }
         public void Sample() { }
+        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; this[newName].length = clip.length; }
+
+        // The playing clip moves on by speed x deltaTime; the events it passes are sent to this object.
+        internal void Advance(float dt)
+        {
+            AnimationState s = playing == null ? null : this[playing];
+            if (s == null || s.clip == null) return;
+            float from = s.normalizedTime * s.length, to = Mathf.Min(from + s.speed * dt, s.length);
+            s.normalizedTime = to / s.length;
+            foreach (AnimationEvent e in s.clip.events.ToArray())
+                if (e.time > from && e.time <= to) gameObject.SendMessage(e.functionName);
+        }
     }
 
     public sealed class AnimationState
     {
         public string name;
+        public AnimationClip clip;
         public float speed = 1, normalizedTime, length = 1;
+    }
+
+    public sealed class AnimationClip : Object
+    {
+        public float length = 1;
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public float time;
+        public string functionName;
     }
 
     public struct Keyframe

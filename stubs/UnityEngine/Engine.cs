@@ -124,6 +124,11 @@ namespace UnityEngine
             while (n-- > 0 && queue.TryDequeue(out a)) { try { a(); } catch (Exception e) { LogException(e); } }
             Tick("FixedUpdate");
             Tick("Update");
+            foreach (GameObject g in objects.ToArray())
+            {
+                Animation anim = Object.Alive(g) && g.activeInHierarchy ? g.GetComponent<Animation>() : null;
+                if (anim != null && anim.enabled) anim.Advance(dt);
+            }
             RunRoutines(false);
             RunInvokes();
             Tick("LateUpdate");
