@@ -3,8 +3,6 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class SettingTests
 {
 	static readonly string data = Directory.CreateTempSubdirectory().FullName;

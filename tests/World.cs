@@ -1,0 +1,93 @@
+// Test helper: a first start of the game with the host's scenes, frames stepped by the test, the stand-in server.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class World
+{
+	public static GameServer server;
+	public static readonly List<string> log = new List<string>();
+
+	static World()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory().FullName);
+		Engine.LogWritten += line => { lock (log) log.Add(line); };
+		Scenes.Register();
+	}
+
+	// Everything kept from an earlier test goes (objects, saved values, session state), then the scene loads.
+	// With a server, web requests and the match connection go to the stand-in server on this machine.
+	public static void Start(string scene = "Menu", GameServer withServer = null)
+	{
+		StopServer();
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		typeof(SoundManager).GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		Setting.isInit = false;
+		Setting.currentMode = GameModes.None;
+		Setting.multiMode = false;
+		Setting.IAPReady = false;
+		MessageBox.messageType = MessageBoxType.None;
+		Localization.language = "English";
+		lock (log) log.Clear();
+		server = withServer;
+		Environment.SetEnvironmentVariable("GAME_SERVER", server != null ? "127.0.0.1" : null);
+		if (server != null) server.Start();
+		Engine.LoadScene(scene);
+		Engine.Step();
+	}
+
+	public static void StopServer()
+	{
+		if (server != null) server.Stop();
+		server = null;
+	}
+
+	// The host's commands (send, key, tap, trigger, collide, select, pause, resume, show), a frame after each.
+	public static void Run(params string[] commands)
+	{
+		foreach (string c in commands)
+		{
+			Assert.True(Program.Run(c));
+			Step(1);
+		}
+	}
+
+	// Frames of 1/60 s; with the server running they keep pace with real time, as its clock is real.
+	public static void Wait(float seconds) { Step((int)Math.Round(seconds * 60)); }
+
+	static void Step(int frames)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		for (int i = 1; i <= frames; i++)
+		{
+			Engine.Step();
+			if (server != null) { long ahead = i * 1000 / 60 - clock.ElapsedMilliseconds; if (ahead > 0) Thread.Sleep((int)ahead); }
+		}
+	}
+
+	// Steps frames until done() holds, at most the given seconds of frames; false when it never did.
+	public static bool Until(Func<bool> done, float seconds = 10)
+	{
+		for (int i = 0; i < seconds * 60; i++)
+		{
+			if (done()) return true;
+			Step(1);
+			if (server == null) Thread.Sleep(1);
+		}
+		return done();
+	}
+
+	public static GameObject Find(string path) { return Engine.Find(path); }
+	public static string Text(string path) { return Find(path).GetComponent<UILabel>().text; }
+	public static bool Shown(string path) { return Find(path).activeInHierarchy; }
+	public static bool Logged(string part) { lock (log) return log.Exists(l => l.Contains(part)); }
+}
