@@ -1527,6 +1527,7 @@ public class MenuScript : MonoBehaviour
 
     public void MPError(string message)
     {
+        MessageBox.DismissAll();
         Setting.multiMode = true;
         ChangePage(MenuPages.Home);
         multiMenu.HideAll();
