@@ -946,7 +946,7 @@ public class MenuScript : MonoBehaviour
 
         if (newPage == MenuPages.Home)
         {
-            if (currentPage == MenuPages.GameModes || Setting.multiMode)
+            if (currentPage == MenuPages.GameModes || currentPage == MenuPages.Store || Setting.multiMode)
             {
                 container.SetActive(true);
                 stadium.SetActive(true);
