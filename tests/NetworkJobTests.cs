@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using StandInServer;
@@ -15,8 +14,6 @@ public partial class JobTests
 	[Fact]
 	public void Start()
 	{
-		// Earlier starts' push handlers would register too and hide a broken one.
-		typeof(GoogleCloudMessagingManager).GetField("registrationSucceededEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		World.Start("Menu", new GameServer());
 		// The backend's answer: a player id kept, then the day's gift and the first start's gift, one popup after the other.
 		Assert.True(World.Until(() => Online.Popup() == "Daily gift: 1 ticket(s)!"));
@@ -105,8 +102,7 @@ public partial class JobTests
 	[Fact]
 	public void WebSettings()
 	{
-		// As at a first start: an earlier test may have left a request in flight or the fetched values behind.
-		typeof(global::WebSettings).GetField("_isUpdating", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		// As at a first start: an earlier test may have left the fetched values behind.
 		global::WebSettings.admobPubId = "YOUR_ADMOB_PUBLISHER_ID";
 		global::WebSettings.interstitialDailyLimit = 10;
 		World.Start("Menu", new GameServer());

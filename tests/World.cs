@@ -24,13 +24,17 @@ static class World
 	}
 
 	// Everything kept from an earlier test goes (objects, saved values, session state), then the scene loads.
-	// With a server, web requests and the match connection go to the stand-in server on this machine.
+	// Web requests and the match connection go to this machine: to the stand-in server when one is given, else
+	// nothing listens there and they fail at once, as offline.
 	public static void Start(string scene = "Menu", GameServer withServer = null)
 	{
 		StopServer();
 		Engine.Reset();
 		PlayerPrefs.DeleteAll();
+		// What a new process of the app starts without: the kept SoundManager, the push handlers, a settings request.
 		typeof(SoundManager).GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(GoogleCloudMessagingManager).GetField("registrationSucceededEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		typeof(WebSettings).GetField("_isUpdating", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Setting.isInit = false;
 		Setting.currentMode = GameModes.None;
 		Setting.multiMode = false;
@@ -39,7 +43,7 @@ static class World
 		Localization.language = "English";
 		lock (log) log.Clear();
 		server = withServer;
-		Environment.SetEnvironmentVariable("GAME_SERVER", server != null ? "127.0.0.1" : null);
+		Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1");
 		if (server != null) server.Start();
 		Engine.LoadScene(scene);
 		Engine.Step();
