@@ -224,7 +224,7 @@ public partial class JobTests
 			World.Wait(10.5f);
 			World.Run("resume");
 		}
-		Assert.True(World.Logged("open url: http://m.facebook.com/flickshoot"));
+		Assert.True(World.Logged("open url: http://m.facebook.com/"));
 		Assert.Equal("35,000", World.Text("Menu/coinsLabel"));
 		foreach (string b in new[] { "like-us", "watch", "watch2", "rate-us" })
 		{

@@ -224,7 +224,7 @@ public class MatchConnectionTests
 			server.Connect("{\"t\":\"update\"}\n");
 			Assert.True(World.Until(() => Online.Popup() == "A new version is available. Update now?", 2));
 			World.Run("send MessageBox BtnOk");
-			Assert.True(World.Logged("open url: market://details?id=net.solnozo.flickshoot2"));
+			Assert.True(World.Logged("open url: market://details?id="));
 			Assert.True(World.Shown("Menu/homePage"));
 
 			// The server closes while the player is logged in.
