@@ -18,7 +18,8 @@ static class World
 
 	static World()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory().FullName);
+		// The test thread blocks while it steps frames; web answers and socket events need pool threads of their own.
+		ThreadPool.SetMinThreads(16, 16);
 		Engine.LogWritten += line => { lock (log) log.Add(line); };
 		Scenes.Register();
 	}
@@ -30,7 +31,8 @@ static class World
 	{
 		StopServer();
 		Engine.Reset();
-		PlayerPrefs.DeleteAll();
+		// A new device: its own saved values and device id, so a late web request of an earlier test is another device's.
+		Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory().FullName);
 		// What a new process of the app starts without: the kept SoundManager, the push handlers, a settings request.
 		typeof(SoundManager).GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(GoogleCloudMessagingManager).GetField("registrationSucceededEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
