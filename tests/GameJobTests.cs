@@ -72,7 +72,7 @@ public partial class JobTests
 		Assert.True(World.Shown("Menu/settingPage/musicButton/Off"));
 
 		World.Run("send Menu BtnReset");
-		Assert.Equal("Tüm ilerlemen silinecek. Emin misin?", World.Text("MessageBox/Popup/Text"));
+		Assert.Equal("Tüm ilerlemen silinecek. Emin misin?", World.Popup());
 		World.Run("send MessageBox BtnOk");
 		Assert.Equal("10,000", Coins());
 		Assert.True(World.Shown("Menu/settingPage/soundButton/On"));
@@ -106,7 +106,7 @@ public partial class JobTests
 		World.Run("send ButtonScript LoadLevel Menu");
 		Assert.True(World.Until(() => World.Find("Replays") != null));
 		World.Run("send Replays Show", "send Replays BtnDelete");
-		Assert.Equal("Delete all replays?", World.Text("MessageBox/Popup/Text"));
+		Assert.Equal("Delete all replays?", World.Popup());
 		World.Run("send MessageBox BtnCancel");
 		Assert.Equal(2, UserPrefs.GetInt("ReplayCount", 0));
 		World.Wait(0.1f);
@@ -145,7 +145,7 @@ public partial class JobTests
 		Assert.Contains(World.Text(gui + "win/win-table/title"), new[] { "Jackpot!", "Small Win", "Mega Win!" });
 
 		World.Run("send BonusGame ButtonPlay");
-		Assert.Equal("You have no tickets left. Get more tickets.", World.Text("MessageBox/Popup/Text"));
+		Assert.Equal("You have no tickets left. Get more tickets.", World.Popup());
 		World.Run("send MessageBox BtnOk");
 		Assert.True(Get<TicketWidow>("Ticket").isWindowOpen);
 		Assert.Equal("popup_open", Get<Animation>("Ticket").playing);
@@ -239,10 +239,10 @@ public partial class JobTests
 		MessageBox.Show("EConfirm", MessageBoxType.OkCancel, AlertType.Question);
 		MessageBox.messageOk += () => ok++;
 		World.Run("send Menu ServerMessage Hello");
-		Assert.Equal("Do you want to quit the game?", World.Text("MessageBox/Popup/Text"));
+		Assert.Equal("Do you want to quit the game?", World.Popup());
 		World.Run("send MessageBox BtnOk");
 		World.Wait(0.3f);
-		Assert.Equal("Hello", World.Text("MessageBox/Popup/Text"));
+		Assert.Equal("Hello", World.Popup());
 		Assert.False(World.Shown("MessageBox/Popup/ButtonCancel"));
 		World.Run("send MessageBox BtnOk");
 		MessageBox.Show("MPWaitForLogin", MessageBoxType.OnlyCancel, AlertType.Info);

@@ -7,7 +7,6 @@ public partial class JobTests
 {
 	const string MissionItem = "\"Menu/missions/Scroll View/UIGrid/Item-";
 
-	static string MenuPopup() { return World.Text("MessageBox/Popup/Text"); }
 	static string MenuClip(string path) { return World.Find(path).GetComponent<Animation>().playing; }
 
 	[Fact]
@@ -41,7 +40,7 @@ public partial class JobTests
 
 		World.Run("key Escape");
 		Assert.Equal(MessageBoxType.YesNo, MessageBox.messageType);
-		Assert.Equal(Localization.Get("EConfirm"), MenuPopup());
+		Assert.Equal(Localization.Get("EConfirm"), World.Popup());
 		World.Run("key Escape");
 		Assert.Equal(MessageBoxType.None, MessageBox.messageType);
 		Assert.False(Engine.quitRequested);
@@ -55,7 +54,7 @@ public partial class JobTests
 		World.Start();
 		UserPrefs.SetInt("practice_mode", 0);
 		World.Run("send Menu BtnStore", "key Escape", "send Menu BtnSingle");
-		Assert.Equal(Localization.Get("TConfirm"), MenuPopup());
+		Assert.Equal(Localization.Get("TConfirm"), World.Popup());
 		World.Run("send MessageBox BtnCancel");
 		Assert.True(World.Until(() => World.Shown("Menu/gameModes")));
 		Assert.True(World.Shown("MenuFooter/gameModes"));
@@ -109,7 +108,7 @@ public partial class JobTests
 		World.Wait(1.1f); // the coins count up for 1 s
 
 		World.Run("send Menu SkipOrReward " + MissionItem + "2\"");
-		Assert.Equal(Localization.Get("skipMission").Replace("[X]", "[00FF00]1000[-]"), MenuPopup());
+		Assert.Equal(Localization.Get("skipMission").Replace("[X]", "[00FF00]1000[-]"), World.Popup());
 		World.Run("send MessageBox BtnOk");
 		Assert.Equal(coins, Setting.lastCoins);
 		Assert.Equal(string.Format("{0:n0}", coins), World.Text("Menu/coinsLabel"));
@@ -162,7 +161,7 @@ public partial class JobTests
 		World.Run("tap Player");
 		Assert.True(World.Until(() => World.Shown("Camera/jerseyButtons")));
 		World.Run("send Camera JerseyNext", "send Camera JerseyGet");
-		Assert.Equal(Localization.Get("GCConfirm"), MenuPopup());
+		Assert.Equal(Localization.Get("GCConfirm"), World.Popup());
 		World.Run("send MessageBox BtnOk");
 		Assert.Equal("popup_open", MenuClip("Purchase"));
 		Assert.True(World.Shown("Purchase/buyList"));
@@ -188,7 +187,7 @@ public partial class JobTests
 			World.Run("send Menu BtnSingle");
 			Assert.True(World.Until(() => World.Shown("Menu/gameModes/Practice/Lock")));
 			World.Run("send Menu BtnGetCoins", "send Purchase BuyPack Purchase/buyList/mp100000");
-			Assert.Equal(Localization.Get("pleasewait"), MenuPopup());
+			Assert.Equal(Localization.Get("pleasewait"), World.Text("MessageBox/Popup/Text")); // shown, then closed by the answer
 			Assert.Equal(MessageBoxType.None, MessageBox.messageType);
 			Assert.Equal("20,000", World.Text("Menu/coinsLabel"));
 

@@ -6,7 +6,6 @@ public class MenuRuleTests
 {
 	const string Item1 = "\"Menu/missions/Scroll View/UIGrid/Item-1\"";
 
-	static string Popup() { return World.Text("MessageBox/Popup/Text"); }
 	static void Away(float seconds) { World.Run("pause"); World.Wait(seconds); World.Run("resume"); }
 
 	// Crampons: owned goes before the level, the level before the coins, and the coins may be spent to the last one.
@@ -40,7 +39,7 @@ public class MenuRuleTests
 		Setting.lastCoins = 4999;
 		Setting.currentCrampon = 5; // level 5, 5000 coins
 		World.Run("send Camera CramponGet");
-		Assert.Equal(Localization.Get("GCConfirm"), Popup());
+		Assert.Equal(Localization.Get("GCConfirm"), World.Popup());
 		Assert.Equal(4999, Setting.lastCoins);
 		Assert.Equal(0, UserPrefs.GetInt("Crampon5_Open"));
 		Assert.False(World.Logged("billing: buy crampon5"));
@@ -83,7 +82,7 @@ public class MenuRuleTests
 		World.Start();
 		Setting.lastCoins = 999;
 		World.Run("send Menu SkipOrReward " + Item1);
-		Assert.Equal(Localization.Get("skipNotEnough").Replace("[X]", "[00FF00]1000[-]"), Popup());
+		Assert.Equal(Localization.Get("skipNotEnough").Replace("[X]", "[00FF00]1000[-]"), World.Popup());
 		World.Run("send MessageBox BtnOk");
 		Assert.Equal(999, Setting.lastCoins);
 		Assert.Equal(0, Setting.playerXP);
@@ -92,7 +91,7 @@ public class MenuRuleTests
 
 		Setting.lastCoins = 1000; // just enough: asked, and a No spends nothing
 		World.Run("send Menu SkipOrReward " + Item1);
-		Assert.Equal(Localization.Get("skipMission").Replace("[X]", "[00FF00]1000[-]"), Popup());
+		Assert.Equal(Localization.Get("skipMission").Replace("[X]", "[00FF00]1000[-]"), World.Popup());
 		World.Run("send MessageBox BtnCancel");
 		Assert.Equal(1000, Setting.lastCoins);
 		Assert.Equal(0, UserPrefs.GetInt("Mission0_Done"));
@@ -131,7 +130,7 @@ public class MenuRuleTests
 		Assert.True(World.Until(() => Setting.IAPReady));
 		World.Run("send Purchase BuyPracticeMode");
 		Assert.True(World.Logged("billing: buy practice_subscription"));
-		Assert.Equal(Localization.Get("pleasewait"), Popup());
+		Assert.Equal(Localization.Get("pleasewait"), World.Text("MessageBox/Popup/Text")); // shown, then closed by the answer
 		Assert.Equal(MessageBoxType.None, MessageBox.messageType);
 		Assert.Equal(0, UserPrefs.GetInt("practice_mode"));
 		Assert.Equal(0, UserPrefs.GetInt("no_ads"));

@@ -16,12 +16,12 @@ public partial class JobTests
 	{
 		World.Start("Menu", new GameServer());
 		// The backend's answer: a player id kept, then the day's gift and the first start's gift, one popup after the other.
-		Assert.True(World.Until(() => Online.Popup() == "Daily gift: 1 ticket(s)!"));
+		Assert.True(World.Until(() => World.Popup() == "Daily gift: 1 ticket(s)!"));
 		Assert.Matches("^[0-9]+$", Setting.playerId);
 		World.Run("send MessageBox BtnOk");
-		Assert.True(World.Until(() => Online.Popup() == "Free gift: 1 ticket(s)!"));
+		Assert.True(World.Until(() => World.Popup() == "Free gift: 1 ticket(s)!"));
 		World.Run("send MessageBox BtnOk");
-		Assert.True(World.Until(() => Online.Popup() == null));
+		Assert.True(World.Until(() => World.Popup() == null));
 		Assert.Equal(2, Setting.playerTicket);
 		Assert.True(World.Until(() => World.Logged("{\"result\":\"ok\"}"))); // push.php kept the token
 		Assert.True(World.Logged("notification " + Setting.firstPushId + " in 86400 s"));
@@ -33,7 +33,7 @@ public partial class JobTests
 		Setting.isInit = false;
 		Engine.LoadScene("Menu");
 		World.Wait(1);
-		Assert.Null(Online.Popup());
+		Assert.Null(World.Popup());
 		Assert.True(World.Logged("notification " + firstPush + " cancelled"));
 		Assert.Equal("20,000", World.Text("Menu/coinsLabel"));
 		Assert.Equal("2", World.Text("Menu/ticketsLabel"));
@@ -61,7 +61,7 @@ public partial class JobTests
 		Assert.Equal("50000", World.Text(Online.Rooms + "4/EntryFeeLabel/PriceLabel"));
 
 		World.Run("send MultiPlayerMenu EnterRoom " + Online.Rooms + "4/Button"); // 50,000 to enter, 20,000 coins
-		Assert.Equal("You don't have enough coins. Get more coins?", Online.Popup());
+		Assert.Equal("You don't have enough coins. Get more coins?", World.Popup());
 		Assert.False(World.Shown("MultiPlayerMenu/searchingMenu"));
 		World.Run("send MessageBox BtnCancel", "send MultiPlayerMenu EnterRoom " + Online.Rooms + "0/Button");
 		Assert.True(World.Shown("MultiPlayerMenu/searchingMenu"));
@@ -121,13 +121,11 @@ static class Online
 {
 	public const string Rooms = "MultiPlayerMenu/roomsMenu/RoomScroll/Grid/";
 
-	public static string Popup() { return MessageBox.messageType == MessageBoxType.None ? null : World.Text("MessageBox/Popup/Text"); }
-
 	// A first start with the server, its popups closed, logged in to the match server (the store step), then the rooms.
 	public static void ToRooms(GameServer server)
 	{
 		World.Start("Menu", server);
-		while (World.Until(() => Popup() != null, 1)) World.Run("send MessageBox BtnOk");
+		while (World.Until(() => World.Popup() != null, 1)) World.Run("send MessageBox BtnOk");
 		World.Run("send Menu BtnMulti");
 		Assert.True(World.Until(() => World.Shown("Menu/storePage")));
 		World.Run("send Menu BtnPlay");
@@ -196,12 +194,12 @@ public class MatchConnectionTests
 			Assert.True(World.Until(() => World.Shown("Menu/storePage"), 2));
 			Assert.Equal("100", World.Text(Online.Rooms + "0/EntryFeeLabel/PriceLabel"));
 			World.Wait(0.2f);
-			Assert.Null(Online.Popup());
+			Assert.Null(World.Popup());
 			server.Write(text, cut);
-			Assert.True(World.Until(() => Online.Popup() == "Maç başlıyor", 2));
+			Assert.True(World.Until(() => World.Popup() == "Maç başlıyor", 2));
 			World.Run("send MessageBox BtnOk");
 			World.Wait(0.5f);
-			Assert.Null(Online.Popup());
+			Assert.Null(World.Popup());
 			Assert.False(World.Logged("Exception"));
 			World.Run("send MultiPlayer Disconnect");
 		}
@@ -215,14 +213,14 @@ public class MatchConnectionTests
 		{
 			// Login refused: the server's text on a popup (not queued behind "Connecting"), the home page, the connection closed.
 			server.Connect("{\"t\":\"error\",\"message\":\"Login failed: the hash does not match the device.\"}\n");
-			Assert.True(World.Until(() => Online.Popup() == "Login failed: the hash does not match the device.", 2));
+			Assert.True(World.Until(() => World.Popup() == "Login failed: the hash does not match the device.", 2));
 			Assert.True(World.Shown("Menu/homePage"));
 			Assert.True(World.Until(() => World.Find("MultiPlayer") == null, 1));
 			World.Run("send MessageBox BtnOk");
 
 			// An old version: the update question, whose Yes opens the store.
 			server.Connect("{\"t\":\"update\"}\n");
-			Assert.True(World.Until(() => Online.Popup() == "A new version is available. Update now?", 2));
+			Assert.True(World.Until(() => World.Popup() == "A new version is available. Update now?", 2));
 			World.Run("send MessageBox BtnOk");
 			Assert.True(World.Logged("open url: market://details?id="));
 			Assert.True(World.Shown("Menu/homePage"));
@@ -231,7 +229,7 @@ public class MatchConnectionTests
 			server.Connect(FakeMatchServer.Logged);
 			Assert.True(World.Until(() => World.Shown("Menu/storePage"), 2));
 			server.Write(Encoding.UTF8.GetBytes("{\"t\":\"server_closed\"}\n"));
-			Assert.True(World.Until(() => Online.Popup() == "The server is closed. Please try again later.", 2));
+			Assert.True(World.Until(() => World.Popup() == "The server is closed. Please try again later.", 2));
 			Assert.True(World.Until(() => World.Find("MultiPlayer") == null, 1));
 			World.Run("send MessageBox BtnOk");
 
@@ -241,7 +239,7 @@ public class MatchConnectionTests
 			World.Run("send Menu BtnPlay", "send MultiPlayerMenu EnterRoom " + Online.Rooms + "0/Button");
 			Assert.True(World.Shown("MultiPlayerMenu/searchingMenu"));
 			server.Drop();
-			Assert.True(World.Until(() => Online.Popup() == "The connection to the server was lost.", 2));
+			Assert.True(World.Until(() => World.Popup() == "The connection to the server was lost.", 2));
 			Assert.True(World.Shown("Menu/homePage"));
 			Assert.False(World.Shown("MultiPlayerMenu/searchingMenu"));
 			Assert.False(Setting.multiMode);

@@ -95,5 +95,7 @@ static class World
 	public static GameObject Find(string path) { return Engine.Find(path); }
 	public static string Text(string path) { return Find(path).GetComponent<UILabel>().text; }
 	public static bool Shown(string path) { return Find(path).activeInHierarchy; }
+	// The text of the popup on screen, null when none is.
+	public static string Popup() { return MessageBox.messageType == MessageBoxType.None ? null : Text("MessageBox/Popup/Text"); }
 	public static bool Logged(string part) { lock (log) return log.Exists(l => l.Contains(part)); }
 }

@@ -56,9 +56,7 @@ public static class GoogleIAB
         {
             List<GooglePurchase> purchases = new List<GooglePurchase>();
             foreach (string id in owned) purchases.Add(new GooglePurchase { productId = id });
-            List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
-            foreach (string id in skus) infos.Add(new GoogleSkuInfo { productId = id });
-            GoogleIABManager.Inventory(purchases, infos);
+            GoogleIABManager.Inventory(purchases, Skus(skus));
         });
     }
 
@@ -82,6 +80,13 @@ public static class GoogleIAB
         });
     }
 
+    internal static List<GoogleSkuInfo> Skus(string[] ids)
+    {
+        List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
+        foreach (string id in ids) infos.Add(new GoogleSkuInfo { productId = id });
+        return infos;
+    }
+
     public static void consumeProducts(string[] skus)
     {
         foreach (string sku in skus) consumeProduct(sku);
@@ -94,11 +99,6 @@ public static class IAP
     public static void requestProductData(string[] iosProductIds, string[] androidSkus, Action<List<GoogleSkuInfo>> completionHandler)
     {
         GoogleIAB.queryInventory(androidSkus);
-        Engine.Post(() =>
-        {
-            List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
-            foreach (string id in androidSkus) infos.Add(new GoogleSkuInfo { productId = id });
-            completionHandler(infos);
-        });
+        Engine.Post(() => completionHandler(GoogleIAB.Skus(androidSkus)));
     }
 }
