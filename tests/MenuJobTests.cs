@@ -136,24 +136,24 @@ public partial class JobTests
 		Assert.False(World.Shown("Camera/ballInfo"));
 		Assert.True(World.Until(() => World.Shown("Camera/ballButtons")));
 		Assert.Equal(Localization.Get("select"), World.Text("Camera/ballButtons/ballGet/ballGetLabel"));
-		World.Run("send Camera BallNext");
-		Assert.Equal("1000", World.Text("Camera/ballButtons/ballPen/ballLabel"));
+		World.Run("send Camera BallNext", "send Camera BallNext"); // ball 2: coins only, open at rank 1
+		Assert.Equal("2000", World.Text("Camera/ballButtons/ballPen/ballLabel"));
 		Assert.Equal(Localization.Get("getIt"), World.Text("Camera/ballButtons/ballGet/ballGetLabel"));
 		World.Run("send Camera BallGet");
-		Assert.Equal("19,000", World.Text("Menu/coinsLabel"));
-		Assert.Equal(1, UserPrefs.GetInt("Ball1_Open"));
+		Assert.Equal("18,000", World.Text("Menu/coinsLabel"));
+		Assert.Equal(1, UserPrefs.GetInt("Ball2_Open"));
 		Assert.False(World.Shown("Camera/ballButtons"));
 		Assert.True(World.Until(() => World.Shown("Camera/ballInfo")));
 
 		World.Run("tap Ball");
 		Assert.True(World.Until(() => World.Shown("Camera/ballButtons")));
-		World.Run("send Camera BallPrev", "send Camera BallPrev"); // ball 1, 0, then round to 26
+		World.Run("send Camera BallPrev", "send Camera BallPrev", "send Camera BallPrev"); // ball 1, 0, then round to 26
 		Assert.True(World.Shown("Camera/ballButtons/ballLock"));
 		Assert.Equal("$ 0.99", World.Text("Camera/ballButtons/ballGet/ballGetLabel"));
 		World.Run("send Camera BallGet");
 		Assert.True(World.Logged("billing: buy ball26"));
 		Assert.Equal(MessageBoxType.None, MessageBox.messageType);
-		Assert.Equal(19000, Setting.lastCoins);
+		Assert.Equal(18000, Setting.lastCoins);
 		World.Run("key Escape");
 		Assert.True(World.Until(() => World.Shown("Camera/ballInfo")));
 
