@@ -55,14 +55,16 @@ public static class Program
             switch (a[0])
             {
                 case "quit": return false;
-                case "wait": hold = (int)Math.Round(float.Parse(a[1], CultureInfo.InvariantCulture) * 60); break;
+                case "wait": hold = (int)Math.Round(Num(a[1]) * 60); break;
                 case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
                 case "tap": Engine.Tap(Obj(a[1])); break;
                 case "send": Send(Obj(a[1]), a[2], a.GetRange(3, a.Count - 3)); break;
-                case "trigger": Obj(a[1]).SendMessage("OnTriggerEnter", Part<Collider>(Obj(a[2]))); break;
+                case "trigger": if (Meet(a)) Obj(a[1]).SendMessage("OnTriggerEnter", Part<Collider>(Obj(a[2]))); break;
                 case "collide":
-                    Obj(a[1]).SendMessage("OnCollisionEnter", new Collision(Obj(a[2]), Vector3.forward * float.Parse(a[3], CultureInfo.InvariantCulture)));
+                    if (Meet(a)) Obj(a[1]).SendMessage("OnCollisionEnter", new Collision(Obj(a[2]), Vector3.forward * Num(a[3])));
                     break;
+                case "tilt": Engine.acceleration = new Vector3(Num(a[1]), Num(a[2]), Num(a[3])); break;
+                case "notification": EtceteraAndroid.TapNotification(int.Parse(a[1], CultureInfo.InvariantCulture)); break;
                 case "select": Part<UIPopupList>(Obj(a[1])).value = string.Join(" ", a.GetRange(2, a.Count - 2)); break;
                 case "pause":
                 case "resume": Pause(a[0] == "pause"); break;
@@ -103,6 +105,15 @@ public static class Program
         GameObject g = Engine.Find(path);
         if (g == null) throw new Exception("no object " + path);
         return g;
+    }
+
+    static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    // As in Unity, a switched-off collider meets nothing: no trigger or collision reaches either object.
+    static bool Meet(List<string> a)
+    {
+        Collider x = Obj(a[1]).GetComponent<Collider>(), y = Obj(a[2]).GetComponent<Collider>();
+        return (x == null || x.enabled) && (y == null || y.enabled);
     }
 
     static T Part<T>(GameObject g) where T : Component
@@ -158,7 +169,7 @@ public static class Program
         }
     }
 
-    // The object and its children, indented: name, active or not, texts, sprites, fills, textures.
+    // The object and its children, indented: name, active or not, texts, sprites, fills, textures, sounds playing.
     static void Show(Transform t, int depth)
     {
         StringBuilder s = new StringBuilder(new string(' ', depth * 2)).Append(t.name);
@@ -167,6 +178,8 @@ public static class Program
         if (label != null) s.Append(" label \"").Append(label.text).Append('"');
         TextMesh mesh = t.GetComponent<TextMesh>();
         if (mesh != null) s.Append(" text \"").Append(mesh.text).Append('"');
+        GUIText gui = t.GetComponent<GUIText>();
+        if (gui != null) s.Append(" text \"").Append(gui.text).Append('"');
         UISprite sprite = t.GetComponent<UISprite>();
         if (sprite != null)
         {
@@ -177,6 +190,8 @@ public static class Program
         if (tex != null && tex.mainTexture != null) s.Append(" texture \"").Append(tex.mainTexture.name).Append('"');
         Animation anim = t.GetComponent<Animation>();
         if (anim != null && anim.playing != null) s.Append(" playing \"").Append(anim.playing).Append('"');
+        AudioSource sound = t.GetComponent<AudioSource>();
+        if (sound != null && sound.isPlaying) s.Append(" sound \"").Append(sound.clip.name).Append("\" volume ").Append(sound.volume.ToString("0.00", CultureInfo.InvariantCulture));
         UISlider slider = t.GetComponent<UISlider>();
         if (slider != null) s.Append(" value ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture));
         Engine.Log(s.ToString());

@@ -115,6 +115,7 @@ public static class Scenes
         sm.ambiance = C<AudioSource>(g, "ambiance");
         sm.music = C<AudioSource>(g, "music");
         sm.coin = C<AudioSource>(g, "coin");
+        foreach (AudioSource s in new[] { sm.fireSound, sm.ambiance, sm.music }) s.clip = Clip(s.name);
         List<string> clips = new List<string> { "tadaSound" };
         foreach (FieldInfo f in typeof(SoundManager).GetFields())
             if (f.FieldType == typeof(AudioClip)) { f.SetValue(sm, Clip(f.Name)); clips.Add(f.Name); }
@@ -376,7 +377,6 @@ public static class Scenes
         C<Rigidbody>(ball);
         C<BoxCollider>(ball);
         Rend<Renderer>(ball);
-        Effects(ball);
         ball.AddComponent<BallRotate>();
         BallScript bs = ball.AddComponent<BallScript>();
         bs.gameScript = gs;
@@ -387,6 +387,7 @@ public static class Scenes
         bs.sparksAnimator = C<ParticleAnimator>(ball, "Electric");
         bs.starsAnimator = C<ParticleAnimator>(ball, "Stars");
         bs.trail = C<TimedTrailRenderer>(ball, "Trail0");
+        bs.fire.emit = bs.sparks.emit = bs.stars.emit = bs.trail.emit = false; // BallScript switches them by the ball
         Fill(bs);
         GameObject shadow = Go("Shadow", ball);
         Rend<Renderer>(shadow);

@@ -17,31 +17,31 @@ public partial class JobTests
 		Assert.Equal(20000, Setting.lastCoins);
 		Assert.False(World.Find("Menu/login/Popup/google-button/Sprite").activeSelf);
 		Assert.Equal("Logout", World.Text("Menu/fbConnect"));
-		try
-		{
-			World.Run("send Menu btnLogin");
-			Assert.True(World.Logged("google play: sign out"));
-			Assert.Equal("Login", World.Text("Menu/fbConnect"));
-			World.Run("send Menu btnLogin");
-			Assert.Equal("popup_open", Get<Animation>("Menu/login").playing);
+		World.Run("send Menu btnLogin");
+		Assert.True(World.Logged("google play: sign out"));
+		Assert.Equal("Login", World.Text("Menu/fbConnect"));
+		World.Run("send Menu btnLogin");
+		Assert.Equal("popup_open", Get<Animation>("Menu/login").playing);
 
-			World.Run("send Menu BtnFBLogin");
-			Assert.True(World.Until(() => World.Logged("facebook login success")));
-			Assert.Equal(25000, Setting.lastCoins);
-			Assert.False(World.Find("Menu/login/Popup/facebook-button/Sprite").activeSelf);
-			Assert.Equal("Logout", World.Text("Menu/fbConnect"));
-			Assert.True(World.Until(() => World.Text("Purchase/freeList/login-facebook/button/Label") == "Claimed"));
-			World.Run("send Menu btnLogin", "send Menu BtnFBLogin", "send Menu btnGoogleLogin");
-			World.Wait(0.1f);
-			Assert.Equal(4, World.log.FindAll(l => l.StartsWith("facebook login success") || l.StartsWith("Google Login success")).Count); // each bonus once
-			Assert.Equal(25000, Setting.lastCoins);
+		World.Run("send Menu BtnFBLogin");
+		Assert.True(World.Until(() => World.Logged("facebook login success")));
+		Assert.Equal(25000, Setting.lastCoins);
+		Assert.False(World.Find("Menu/login/Popup/facebook-button/Sprite").activeSelf);
+		Assert.Equal("Logout", World.Text("Menu/fbConnect"));
+		Assert.True(World.Until(() => World.Text("Purchase/freeList/login-facebook/button/Label") == "Claimed"));
+		World.Run("send Menu btnLogin", "send Menu BtnFBLogin", "send Menu btnGoogleLogin");
+		World.Wait(0.1f);
+		Assert.Equal(4, World.log.FindAll(l => l.StartsWith("facebook login success") || l.StartsWith("Google Login success")).Count); // each bonus once
+		Assert.Equal(25000, Setting.lastCoins);
 
-			World.Run("send Menu btnLogin", "send Menu BtnTopList");
-			Assert.True(World.Until(() => World.Logged("google play: leaderboards shown")));
-			World.Run("send Menu btnShowAchievements");
-			Assert.True(World.Logged("google play: achievements shown"));
-		}
-		finally { FacebookCombo.logout(); }
+		UserPrefs.SetInt("Run", 4);
+		World.Start("Menu", null, true); // the fifth start of this device signs in silently
+		Assert.True(World.Until(() => World.Logged("Google Login success")));
+		Assert.Equal("Logout", World.Text("Menu/fbConnect"));
+		World.Run("send Menu btnLogin", "send Menu BtnTopList");
+		Assert.True(World.Until(() => World.Logged("google play: leaderboards shown")));
+		World.Run("send Menu btnShowAchievements");
+		Assert.True(World.Logged("google play: achievements shown"));
 	}
 
 	[Fact]
@@ -158,9 +158,8 @@ public partial class JobTests
 		World.Start("Game");
 		BallScript ball = Get<BallScript>("Ball");
 		Func<string> fx = () => string.Concat(new[] { ball.trail.emit, ball.fire.emit, ball.sparks.emit, ball.stars.emit }.Select(b => b ? 1 : 0));
-		foreach (var c in new[] { (15, "1000"), (24, "0100"), (25, "0010"), (26, "0001"), (3, "0000") })
+		foreach (var c in new[] { (3, "0000"), (15, "1000"), (24, "0100"), (25, "0010"), (26, "0001") })
 		{
-			ball.trail.emit = ball.fire.emit = ball.sparks.emit = ball.stars.emit = false;
 			ball.currentBall = c.Item1;
 			World.Run("send Ball Shoot");
 			Assert.Equal(c.Item2, fx());
@@ -168,8 +167,7 @@ public partial class JobTests
 			Assert.Equal("0000", fx());
 		}
 
-		Engine.acceleration = new Vector3(0.5f, 0f, 0f);
-		World.Run("send Ball Shoot");
+		World.Run("tilt 0.5 0 0", "send Ball Shoot");
 		World.Wait(1f);
 		Assert.Equal(10f, World.Find("CameraRig/Camera").transform.localEulerAngles.y, 0.5f);
 		Func<string, bool> plays = clip => World.Find("SoundManager/" + clip + "_clip").GetComponent<AudioSource>().isPlaying;
@@ -203,7 +201,8 @@ public partial class JobTests
 		Assert.InRange(rig.position.z, 0.5f, 1.5f);
 		Assert.Equal(6.2f, ball.transform.localEulerAngles.y - spin, 0.05f);
 		Assert.Equal(0.05f * 62 / 60, (ads.GetTextureOffset("_MainTex").x - scroll + 1f) % 1f, 0.001f);
-		Assert.Equal("60.00 FPS", Get<GUIText>("HUDFPS").text);
+		World.Run("show HUDFPS");
+		Assert.True(World.Logged("HUDFPS text \"60.00 FPS\""));
 		World.Run("send CameraRig FollowBall false", "key Menu");
 		Vector3 at = rig.position;
 		World.Wait(0.5f);
@@ -226,9 +225,9 @@ public partial class JobTests
 		World.Wait(3f);
 		Assert.InRange(tile.alpha, 0.9f, 1f);
 		Assert.InRange(World.Find("Menu/gameModes/Arcade/Icon").transform.localPosition.x, -30f, -1f);
-		Assert.Equal((1f, 0.1f), (sm.music.volume, sm.ambiance.volume));
+		Assert.Equal((1f, 0.1f, true), (sm.music.volume, sm.ambiance.volume, sm.music.isPlaying));
 		World.Run("send Menu BtnStore");
-		Assert.Equal((0.1f, 0.75f), (sm.music.volume, sm.ambiance.volume));
+		Assert.Equal((0.1f, 0.75f, true), (sm.music.volume, sm.ambiance.volume, sm.music.isPlaying));
 
 		World.Run("send SoundManager PlayCoinSound 0.5");
 		Assert.Equal(("coinLoop", true, true), (sm.coin.clip.name, sm.coin.loop, sm.coin.isPlaying));

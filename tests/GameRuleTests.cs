@@ -44,6 +44,7 @@ public class BoardTests
 				{
 					Hit(prize[0]);
 					Hit(prize[1]);
+					Hit(prize[0]); // flipped: its collider is off, so it counts no more
 					foreach (int n in Enumerable.Range(1, 12).Except(prize)) Hit(n);
 					Assert.Equal(coins, Setting.lastCoins);
 					Assert.False(World.Shown("BonusGame/bonusGUI/win"));

@@ -26,6 +26,8 @@ public partial class JobTests
 		Assert.True(World.Until(() => World.Logged("{\"result\":\"ok\"}"))); // push.php kept the token
 		Assert.True(World.Logged("notification " + Setting.firstPushId + " in 86400 s"));
 		Assert.True(World.Logged("notification " + Setting.secondPushId + " in 604800 s"));
+		World.Run("notification " + Setting.firstPushId);
+		Assert.True(World.Logged("analytics event: Push/Open/daily"));
 
 		// As at the next start of the app (Setting.isInit cleared): the saved profile comes up, the last notifications are cancelled, no gift twice a day.
 		int firstPush = Setting.firstPushId;

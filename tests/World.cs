@@ -27,16 +27,21 @@ static class World
 	// Everything kept from an earlier test goes (objects, saved values, session state), then the scene loads.
 	// Web requests and the match connection go to this machine: to the stand-in server when one is given, else
 	// nothing listens there and they fail at once, as offline.
-	public static void Start(string scene = "Menu", GameServer withServer = null)
+	// sameDevice: the app starts again on the device of the last start, with its saved values.
+	public static void Start(string scene = "Menu", GameServer withServer = null, bool sameDevice = false)
 	{
 		StopServer();
 		Engine.Reset();
 		// A new device: its own saved values and device id, so a late web request of an earlier test is another device's.
-		Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory().FullName);
+		if (!sameDevice) Environment.SetEnvironmentVariable("GAME_DATA", Directory.CreateTempSubdirectory().FullName);
 		// What a new process of the app starts without: the kept SoundManager, the push handlers, a settings request.
 		typeof(SoundManager).GetField("created", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(GoogleCloudMessagingManager).GetField("registrationSucceededEvent", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		typeof(WebSettings).GetField("_isUpdating", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		// ... and whatever the sign-in plugins remember in memory: a device keeps only what it stores.
+		foreach (Type t in new[] { typeof(FacebookCombo), typeof(PlayGameServices) })
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, null);
 		Setting.isInit = false;
 		Setting.currentMode = GameModes.None;
 		Setting.multiMode = false;

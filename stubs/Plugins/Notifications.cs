@@ -1,6 +1,6 @@
 // Stand-in for the ads (Heyzap), push (Google Cloud Messaging) and local notification (Etcetera) plugins.
-#pragma warning disable 67 // events the device raises but this stand-in never does
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class HeyzapAds
@@ -33,18 +33,34 @@ public static class GoogleCloudMessaging
 public static class EtceteraAndroidManager
 {
     public static event Action<string> notificationReceivedEvent;
+
+    internal static void Received(string extraData) { if (notificationReceivedEvent != null) notificationReceivedEvent(extraData); }
 }
 
 public static class EtceteraAndroid
 {
     static int lastId;
+    static readonly Dictionary<int, string> scheduled = new Dictionary<int, string>();
 
     public static int scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData)
     {
         lastId++;
+        scheduled[lastId] = extraData;
         Engine.Log("notification " + lastId + " in " + secondsFromNow + " s: " + title + " - " + subtitle + " (" + extraData + ")");
         return lastId;
     }
 
-    public static void cancelNotification(int notificationId) { Engine.Log("notification " + notificationId + " cancelled"); }
+    public static void cancelNotification(int notificationId)
+    {
+        scheduled.Remove(notificationId);
+        Engine.Log("notification " + notificationId + " cancelled");
+    }
+
+    // The host's: the user taps a notification, and the app hears of it with the extra data it was scheduled with.
+    public static void TapNotification(int notificationId)
+    {
+        string extraData;
+        if (!scheduled.TryGetValue(notificationId, out extraData)) { Engine.Log("notification " + notificationId + " is not scheduled"); return; }
+        Engine.Post(() => EtceteraAndroidManager.Received(extraData));
+    }
 }

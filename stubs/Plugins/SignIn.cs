@@ -1,7 +1,26 @@
 // Stand-in for the Facebook (prime31) and Google Play Games sign-in plugins: signing in signs in the machine's user.
 #pragma warning disable 67 // events the device raises but this stand-in never does
 using System;
+using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
+
+// The services signed in on this device, one a line in a file in its data, as a device keeps them between starts.
+static class SignedIn
+{
+    static string FilePath { get { return Path.Combine(Application.persistentDataPath, "signed-in.txt"); } }
+
+    internal static bool Has(string service) { return File.Exists(FilePath) && Array.IndexOf(File.ReadAllLines(FilePath), service) >= 0; }
+
+    internal static void Set(string service, bool on)
+    {
+        List<string> all = new List<string>(File.Exists(FilePath) ? File.ReadAllLines(FilePath) : new string[0]);
+        all.Remove(service);
+        if (on) all.Add(service);
+        Directory.CreateDirectory(Application.persistentDataPath);
+        File.WriteAllLines(FilePath, all);
+    }
+}
 
 namespace Prime31
 {
@@ -41,21 +60,19 @@ public static class FacebookManager
 
 public static class FacebookCombo
 {
-    static bool session;
-
     public static void init() { }
-    public static bool isSessionValid() { return session; }
-    public static string getAccessToken() { return session ? "token-" + Environment.UserName : ""; }
+    public static bool isSessionValid() { return SignedIn.Has("facebook"); }
+    public static string getAccessToken() { return isSessionValid() ? "token-" + Environment.UserName : ""; }
 
     public static void loginWithReadPermissions(string[] permissions)
     {
         Engine.Log("facebook: log in " + Environment.UserName);
-        Engine.Post(() => { session = true; FacebookManager.Opened(); });
+        Engine.Post(() => { SignedIn.Set("facebook", true); FacebookManager.Opened(); });
     }
 
     public static void logout()
     {
-        session = false;
+        SignedIn.Set("facebook", false);
         Engine.Log("facebook: log out");
     }
 }
@@ -76,30 +93,28 @@ public static class GPGManager
 
 public static class PlayGameServices
 {
-    static bool signedIn;
-
     public static void init(string clientId, bool requestAppStateScope, bool fetchMetadataAfterAuthentication, bool pauseUnityWhileShowingFullScreenViews) { }
-    public static bool isSignedIn() { return signedIn; }
+    public static bool isSignedIn() { return SignedIn.Has("google"); }
 
     public static void authenticate()
     {
         Engine.Log("google play: sign in " + Environment.UserName);
-        Engine.Post(() => { signedIn = true; GPGManager.Succeeded(Environment.UserName); });
+        Engine.Post(() => { SignedIn.Set("google", true); GPGManager.Succeeded(Environment.UserName); });
     }
 
-    // Signs in again only while this process is signed in.
+    // Signs in again only while this device is signed in.
     public static void attemptSilentAuthentication()
     {
         Engine.Post(() =>
         {
-            if (signedIn) GPGManager.Succeeded(Environment.UserName);
+            if (isSignedIn()) GPGManager.Succeeded(Environment.UserName);
             else GPGManager.Failed("not signed in");
         });
     }
 
     public static void signOut()
     {
-        signedIn = false;
+        SignedIn.Set("google", false);
         Engine.Log("google play: sign out");
     }
 
