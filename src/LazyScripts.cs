@@ -43,7 +43,7 @@ public static class AnimPlay
 				{
 					if (wrapMode != WrapMode.Loop)
 					{
-						isPlaying = false;
+						break;
 					}
 					else
 					{

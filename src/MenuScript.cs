@@ -163,7 +163,7 @@ public class MenuScript : MonoBehaviour
             form.AddField("lang", UserPrefs.GetString("Language"));
             form.AddField("os", Application.platform.ToString());
 
-            WWW request = new WWW("http://fs2.game-backend.example/push.php", form);
+            WWW request = new WWW("https://fs2.game-backend.example/push.php", form);
             StartCoroutine(PushRegister(request));
         };
         GoogleCloudMessaging.register("YOUR_GCM_SENDER_ID");
@@ -344,7 +344,7 @@ public class MenuScript : MonoBehaviour
             {
                 googleAnalytics.LogEvent(new EventHitBuilder().SetEventCategory("Missions")
                                                             .SetEventAction("Get Reward")
-                                                            .SetEventLabel("Mission " + (Setting.missionIndex + mIndex + 1)).SetEventLabel(missionCost.ToString()));
+                                                            .SetEventLabel("Mission " + (Setting.missionIndex + mIndex + 1)).SetEventValue(missionCost));
             }
 
             FillMissions();
@@ -561,6 +561,7 @@ public class MenuScript : MonoBehaviour
         GoogleIABManager.billingSupportedEvent -= billingSupported;
         GoogleIABManager.billingNotSupportedEvent -= billingNotSupportedEvent;
         GoogleIABManager.queryInventorySucceededEvent -= queryInventorySucceededEvent;
+        GoogleIABManager.queryInventoryFailedEvent -= queryInventoryFailedEvent;
         FacebookManager.sessionOpenedEvent -= FacebookLogin;
         FacebookManager.loginFailedEvent -= FacebookLoginFailed;
         GPGManager.authenticationSucceededEvent -= GoogleLogin;
@@ -721,7 +722,7 @@ public class MenuScript : MonoBehaviour
         form.AddField("level", Setting.playerRank);
         form.AddField("coin", Setting.lastCoins);
 
-        WWW request = new WWW("http://fs2.game-backend.example/user.php", form);
+        WWW request = new WWW("https://fs2.game-backend.example/user.php", form);
         StartCoroutine(WaitForUserInfo(request));
     }
 
@@ -1208,7 +1209,7 @@ public class MenuScript : MonoBehaviour
         form.AddField("device_id", Setting.deviceId);
         form.AddField("cmd", "reset");
 
-        WWW request = new WWW("http://fs2.game-backend.example/user.php", form);
+        WWW request = new WWW("https://fs2.game-backend.example/user.php", form);
         StartCoroutine(WaitForUserInfo(request));
     }
 

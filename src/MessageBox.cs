@@ -48,10 +48,10 @@ public class MessageBox : MonoBehaviour
 	
 	public static void Show(string messageKey, MessageBoxType type, AlertType alert)
 	{
-		// When nothing is showing, stale OK/Cancel handlers from the last popup are dropped before
-		// the new one opens. Callers must subscribe to messageOk or messageCancel after calling
-		// Show, or their handler is cleared here.
-		if(messageType == MessageBoxType.None)
+		// When nothing is showing, or an OK/Cancel or Yes/No popup replaces the one showing, the
+		// handlers of the last popup are dropped before the new one opens. Callers must subscribe
+		// to messageOk or messageCancel after calling Show, or their handler is cleared here.
+		if(messageType == MessageBoxType.None || type == MessageBoxType.OkCancel || type == MessageBoxType.YesNo)
 		{
 			ClearEvents();
 		}
@@ -207,6 +207,10 @@ public class MessageBox : MonoBehaviour
 		// The short delay lets the close animation start before the next popup reopens.
 		yield return new WaitForSeconds(0.2f);
 		
+		// A second Dismiss within the delay starts a second run, which finds the queue emptied.
+		if(logMessage.Count == 0)
+			yield break;
+		
 		// Show runs before the queue entries are removed.
 		Show(logMessage[0], logMessType[0], logAlertType[0]);
 		
@@ -229,31 +233,31 @@ public class MessageBox : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The handler runs before Dismiss, which clears the handlers only when the next popup is
-	/// shown.
+	/// Dismiss runs before the handler, so a popup that the handler opens stays on screen; the
+	/// handlers are cleared only when the next popup is shown.
 	/// </summary>
 	public static void Ok()
 	{
+		Dismiss();
+		
 		if(messageOk != null)
 		{
 			messageOk();
 		}
 		
 		GameObject.Find("SoundManager").GetComponent<SoundManager>().PlaySound(infoSound);
-		
-		Dismiss();
 	}
 	
 	public static void Cancel()
 	{
+		Dismiss();
+		
 		if(messageCancel != null)
 		{
 			messageCancel();
 		}
 		
 		GameObject.Find("SoundManager").GetComponent<SoundManager>().PlaySound(infoSound);
-		
-		Dismiss();
 	}
 	
     public void BtnOk()

@@ -201,16 +201,15 @@ public class MultiPlayerMenu : MonoBehaviour
 		searchAnimProfile.SetActive(false);
 		TweenPosition.Begin(playerProfile, 0.2f, playerProfile.transform.localPosition - new Vector3(200, 0, 0));
 		TweenPosition.Begin(opponentProfile, 0.2f, opponentProfile.transform.localPosition + new Vector3(200, 0, 0));
-		TweenPosition.Begin(worldMap, 0.5f, worldMap.transform.position - new Vector3(0, 500, 0));
+		TweenPosition.Begin(worldMap, 0.5f, worldMap.transform.localPosition - new Vector3(0, 500, 0));
 		TweenPosition.Begin(totalCoin, 0.5f, new Vector3(0, -435, 0));
 		TweenPosition.Begin(vsLabel, 0.2f, new Vector3(0, 200, 0));
 		Invoke("CaseAlpha", 0.7f);
 		
-		// Frames in about 0.6 s at the current frame time, for example 0.6 / 0.016 gives 37.
-		// IncreaseText and DecreaseText step by value / fpc each frame, so the count finishes in
-		// roughly that time. The integer division yields 0 when the value is below fpc, and the
-		// label then never moves.
-		fpc = (int)(0.6f / Time.deltaTime);
+		// Frames in about 0.6 s at the current frame time, for example 0.6 / 0.016 gives 37, and
+		// at least 1. IncreaseText and DecreaseText step by value / fpc each frame, and by at least
+		// 1, so the count finishes in roughly that time.
+		fpc = Mathf.Max(1, (int)(0.6f / Time.deltaTime));
 		
 		CancelInvoke("SearchingAnimation");
 		InvokeRepeating("CoinAnimation", 0.5f, 0.05f);
@@ -276,7 +275,7 @@ public class MultiPlayerMenu : MonoBehaviour
 			
 			if(current < maxValue)
 			{
-				current += maxValue / fpc;
+				current += Mathf.Max(1, maxValue / fpc);
 				
 				if(current > maxValue)
 				{
@@ -306,7 +305,7 @@ public class MultiPlayerMenu : MonoBehaviour
 			
 			if(current > 0)
 			{
-				current -= currentValue / fpc;
+				current -= Mathf.Max(1, currentValue / fpc);
 				
 				if(current < 0)
 				{

@@ -316,11 +316,12 @@ public class StoreScript : MonoBehaviour {
     }
     
     /// <summary>
-    /// Puts the camera at the start position with no view selected, so none of the view branches in
-    /// Update match while viewAnim is false.
+    /// Puts the camera at the start position with no view selected and ends any flight, so none of
+    /// the view branches in Update match while viewAnim is false.
     /// </summary>
     public void Reset() {
 		currentView = StoreViews.Default;
+		viewAnim = false;
 		ball.GetComponent<Effects>().ChangeEffect(BallEffects.None);
 		ballExtra.SetActive(false);
 		HideButtons();
@@ -455,13 +456,13 @@ public class StoreScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// reset drops an unowned jersey back to index 0 and hides the browsing UI. Otherwise the index
-    /// wraps, so -1 becomes Length-1 and Length becomes 0.
+    /// reset drops an unowned jersey back to the saved one and hides the browsing UI. Otherwise the
+    /// index wraps, so -1 becomes Length-1 and Length becomes 0.
     /// </summary>
     public void ChangeJersey(bool reset) {
         if (reset == true) {
             if (Setting.storeJersey[Setting.currentJersey].opened == 0)
-                Setting.currentJersey = 0;
+                Setting.currentJersey = UserPrefs.GetInt("Jersey", 0);
 
             jerseyLock.SetActive(false);
             jerseyPen.SetActive(false);
@@ -563,7 +564,7 @@ public class StoreScript : MonoBehaviour {
     public void ChangeCrampon(bool reset) {
         if (reset == true) {
             if (Setting.storeCrampon[Setting.currentCrampon].opened == 0)
-                Setting.currentCrampon = 0;
+                Setting.currentCrampon = UserPrefs.GetInt("Crampon", 0);
             cramponLock.SetActive(false);
             cramponPen.SetActive(false);
             cramponGet.SetActive(false);
@@ -687,7 +688,7 @@ public class StoreScript : MonoBehaviour {
     public void ChangeBall(bool reset) {
         if (reset == true) {
             if (Setting.storeBall[Setting.currentBall].opened == 0) 
-                Setting.currentBall = 0;
+                Setting.currentBall = UserPrefs.GetInt("Ball", 0);
             ballLock.SetActive(false);
             ballPen.SetActive(false);
             ballGet.SetActive(false);

@@ -13,7 +13,7 @@ public class WallPlayer : MonoBehaviour{
     private bool action;
     private int currentAnim = -1;
     private string[] WPIdleAnims = new string[]{"BP Bekleme 1a","BP Bekleme 1","BP Bekleme 2a","BP Bekleme 2","BP Bekleme 3a","BP Bekleme 3","BP Bekleme 4a","BP Bekleme 4","BP Bekleme 5a","BP Bekleme 5","BP Bekleme 6a","BP Bekleme 6","BP Bekleme 7a","BP Bekleme 7","BP Bekleme 8a","BP Bekleme 8"};
-    private string[] WPActionAnims = new string[]{"BP Hareket 1a","BP Hareket 1","BP Hareket 2a","BP Hareket 2","BP Hareket 3a","BP Hareket 3","BP Hareket 4a","BP Hareket 4","BP Hareket 5a","BP Hareket 5","BP Hareket 1a","BP Hareket 1","BP Hareket 7a","BP Hareket 7","BP Hareket 8a","BP Hareket 8","BP Hareket 11a","BP Hareket 11","BP Hareket 22a","BP Hareket 22"};
+    private string[] WPActionAnims = new string[]{"BP Hareket 1a","BP Hareket 1","BP Hareket 2a","BP Hareket 2","BP Hareket 3a","BP Hareket 3","BP Hareket 4a","BP Hareket 4","BP Hareket 5a","BP Hareket 5","BP Hareket 6a","BP Hareket 6","BP Hareket 7a","BP Hareket 7","BP Hareket 8a","BP Hareket 8","BP Hareket 11a","BP Hareket 11","BP Hareket 22a","BP Hareket 22"};
     
     void Start () {
         _transform = transform;
@@ -44,16 +44,16 @@ public class WallPlayer : MonoBehaviour{
                         
                         
                         if(currentAnim == 0)
-                            willPlayAnim = (UnityEngine.Random.value > 0) ? 0 : 16;
+                            willPlayAnim = (UnityEngine.Random.value > 0.5f) ? 0 : 16;
                         
                         if(currentAnim == 1)
-                            willPlayAnim = (UnityEngine.Random.value > 0) ? 1 : 17;
+                            willPlayAnim = (UnityEngine.Random.value > 0.5f) ? 1 : 17;
 
                         if(currentAnim == 2)
-                            willPlayAnim = (UnityEngine.Random.value > 0) ? 2 : 18;
+                            willPlayAnim = (UnityEngine.Random.value > 0.5f) ? 2 : 18;
                         
                         if(currentAnim == 3)
-                            willPlayAnim = (UnityEngine.Random.value > 0) ? 3 : 19;                        
+                            willPlayAnim = (UnityEngine.Random.value > 0.5f) ? 3 : 19;                        
                         
                         
                         // The idle index also selects the action clip, so both arrays must stay

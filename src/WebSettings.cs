@@ -22,7 +22,7 @@ public class WebSettings : MonoBehaviour
 	public static int interstitialDailyLimit = 10;
 
 	//Vars
-	private static int _maxInterval = -86400; //-24 hours
+	private static int _maxInterval = 86400; //24 hours
 
 	//Web Settings Url
 	private static string WebSettingsUrl = "http://settings.example/ballon/settings.php";

@@ -6,7 +6,7 @@ public class prefab : MonoBehaviour {
 		for(int i=0;i<117;i++)
 		{
 			GameObject cup =GameObject.Find("Cup"+ i);
-			if (cup.CompareTag("Cups"))
+			if (cup != null && cup.CompareTag("Cups"))
 			{
 			}
 

@@ -94,5 +94,16 @@ public class MessageBoxTests
 		World.Run("send MessageBox BtnOk");
 		World.Wait(0.3f);
 		Assert.Equal((MessageBoxType.None, "E"), (MessageBox.messageType, Text()));
+
+		// A confirm that replaces another drops its handlers; a confirm that an OK handler opens stays on screen.
+		int first = 0, second = 0;
+		MessageBox.Show("F", MessageBoxType.OkCancel, AlertType.Info);
+		MessageBox.messageOk += () => first++;
+		MessageBox.Show("G", MessageBoxType.YesNo, AlertType.Info);
+		MessageBox.messageOk += () => { MessageBox.Show("H", MessageBoxType.YesNo, AlertType.Info); MessageBox.messageOk += () => second++; };
+		World.Run("send MessageBox BtnOk");
+		Assert.Equal((0, MessageBoxType.YesNo, "H"), (first, MessageBox.messageType, Text()));
+		World.Run("send MessageBox BtnOk");
+		Assert.Equal((0, 1, MessageBoxType.None), (first, second, MessageBox.messageType));
 	}
 }

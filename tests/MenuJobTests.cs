@@ -22,9 +22,11 @@ public partial class JobTests
 		World.Run("key Escape");
 		Assert.False(World.Shown("Camera/ballButtons"));
 		Assert.True(World.Shown("Menu/storePage"));
-		World.Run("key Escape");
+		World.Run("key Escape"); // home while the camera flies back: the flight ends at the start position
 		Assert.True(World.Shown("Menu/homePage") && World.Shown("MenuFooter/homeButtons"));
 		Assert.False(World.Shown("Menu/storePage"));
+		World.Wait(0.5f);
+		Assert.Equal(World.Find("StoreViews/startPos").transform.position, World.Find("Camera").transform.position);
 
 		World.Run("send Menu BtnAchievement");
 		Assert.Equal("popup_open", MenuClip("Menu/missions"));
